@@ -1,0 +1,215 @@
+// Stands in for the scene and prefab assets: builds the scenes MainMenu and Game, with the objects
+// the scripts look up and the references the editor would have set, and registers the prefabs.
+using System.Reflection;
+using Photon.Pun;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+    const int Ground = 8;
+
+    public static void Register()
+    {
+        Engine.scenes["MainMenu"] = MainMenu;
+        Engine.scenes["Game"] = Game;
+    }
+
+    static GameObject Obj(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0, bool active = true)
+    {
+        GameObject o = new GameObject(name);
+        o.transform.parent = parent?.transform;
+        o.transform.localPosition = new Vector3(x, y, z);
+        o.SetActive(active);
+        return o;
+    }
+
+    static T Make<T>(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0) where T : Component, new() =>
+        Obj(name, parent, x, y, z).AddComponent<T>();
+
+    // A private [SerializeField] field, as the editor sets it.
+    static void Set(object target, string field, object value) =>
+        target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+
+    static void Button(GameObject o, params UnityAction[] calls)
+    {
+        Button button = o.AddComponent<Button>();
+        foreach (UnityAction call in calls) button.onClick.AddListener(call);
+    }
+
+    static BoxCollider Box(GameObject o, float x, float y, float z, bool trigger = false)
+    {
+        BoxCollider box = o.AddComponent<BoxCollider>();
+        box.size = new Vector3(x, y, z);
+        box.isTrigger = trigger;
+        return box;
+    }
+
+    static Menu MakeMenu(string name, bool open)
+    {
+        Menu menu = Make<Menu>(name);
+        menu.menuName = name;
+        menu.open = open;
+        menu.gameObject.SetActive(open);
+        return menu;
+    }
+
+    static void MainMenu()
+    {
+        MenuManager menuManager = Make<MenuManager>("MenuManager");
+        Menu loading = MakeMenu("loading", true), title = MakeMenu("title", false), settings = MakeMenu("settings", false);
+        Set(menuManager, "menus", new[] { loading, title, settings });
+
+        GameObject item = Obj("RoomListItem");
+        RoomListItem roomListItem = item.AddComponent<RoomListItem>();
+        Set(roomListItem, "text", Make<TMP_Text>("Text", item));
+        Button(item, roomListItem.OnCLick);
+        Engine.Prefab(item);
+
+        Launcher launcher = Make<Launcher>("Launcher");
+        Set(launcher, "roomNameInputField", Make<TMP_InputField>("RoomNameInput", title.gameObject));
+        Set(launcher, "roomListContent", Obj("RoomListContent", title.gameObject).transform);
+        Set(launcher, "roomListItemPrefab", item);
+        Button(Obj("CreateRoomButton", title.gameObject), launcher.CreateRoom);
+        Button(Obj("SettingsButton", title.gameObject), () => menuManager.OpenMenu(settings));
+
+        sensSetting sens = settings.gameObject.AddComponent<sensSetting>();
+        sens.sensSlider = Make<Slider>("SensSlider", settings.gameObject);
+        sens.sensSlider.maxValue = 500;
+        sens.sensText = Make<TMP_Text>("SensText", settings.gameObject);
+        changeName nameSetting = settings.gameObject.AddComponent<changeName>();
+        nameSetting.nameInput = Make<TMP_InputField>("NameInput", settings.gameObject);
+        Button(Obj("ApplyButton", settings.gameObject), sens.ApplySettings, nameSetting.ApplySettings);
+        Button(Obj("BackButton", settings.gameObject), () => menuManager.OpenMenu(title));
+    }
+
+    static void Game()
+    {
+        GameObject ground = Obj("Ground");
+        ground.layer = Ground;
+        Box(ground, 200, 1, 200).center = new Vector3(0, -0.5f, 0);
+        GameObject spawn = Obj("Bspawn", null, 0, 1, 0);
+        Make<TMP_Text>("killCount");
+        Make<TMP_Text>("ammoCounter");
+
+        _GameManager gameManager = Make<_GameManager>("GameManager");
+        gameManager.gameObject.AddComponent<PhotonView>();
+        gameManager.playerPrefab = Player();
+        gameManager.spawnpoints = new[] { spawn };
+        gameManager.crosshair = Obj("Crosshair");
+        gameManager.endScreen = Obj("EndScreen", active: false);
+        Button(Obj("ReturnToMenuButton", gameManager.endScreen), gameManager.returnToMenu);
+        gameManager.matchTimertxt = Make<TMP_Text>("MatchTimer");
+        gameManager.matchTimerMin = 5;
+        gameManager.lightMat = new Material("lamp");
+        gameManager.lightSources = new GameObject[0];
+        gameManager.lightTimer = 10;
+    }
+
+    static GameObject Player()
+    {
+        GameObject root = Obj("Player");
+        root.tag = "Player";
+        root.AddComponent<PhotonView>();
+        PlayerMovement p = root.AddComponent<PlayerMovement>();
+        p.controller = root.AddComponent<CharacterController>();
+        p.disableOnDeath = p.controller;
+        p.anim = root.AddComponent<Animator>();
+        p.footAudio = root.AddComponent<AudioSource>();
+        p.groundCheck = Obj("GroundCheck", root, 0, -1, 0).transform;
+        p.groundMask = 1 << Ground;
+        p.normalControllerHeight = 2;
+        p.controllerHeightCrouch = p.controllerHeightSlide = 1;
+        p.controllerCenterCrouch = p.controllerCenterSlide = -0.5f;
+        p.slideDelay = 1;
+        p.spawnProtection = 3;
+        p.HP = 100;
+        p.coinGainCountdown = 10;
+        p.maxNades = p.maxStims = 3;
+        p.immoTime = 10;
+        p.stimTime = 1;
+        p.stimAmount = 1;
+        p.dropForce = 4;
+        p.blueMat = new Material("blue");
+        p.redMat = new Material("red");
+        p.goldMat = new Material("gold");
+        p.immoMatB = new Material("immortal blue");
+        p.immoMatR = new Material("immortal red");
+
+        GameObject camera = Obj("Camera", root, 0, 0.6f, 0, false);
+        camera.AddComponent<PhotonView>();
+        Camera cam = camera.AddComponent<Camera>();
+        p.mouseLook = camera.AddComponent<MouseLook>();
+        p.mouseLook.playerBody = root.transform;
+        p.cam = camera;
+        p.fpsCam = camera.transform;
+        p.itemLocation = Obj("ItemLocation", camera, 0, 0, 1).transform;
+        p.nadePos = Obj("NadePos", camera, 0.3f, -0.3f, 0.6f).transform;
+        p.flashLight = Obj("FlashLight", camera, active: false);
+        p.lightWithVol = Obj("LightWithVol", camera, active: false);
+        p.lightNoVol = Obj("LightNoVol", camera, active: false);
+        p.cameraDefaultPos = Obj("CameraDefaultPos", root, 0, 0.6f, 0).transform;
+        p.cameraDeadPos = Obj("CameraDeadPos", root, 0, 3, -3).transform;
+        p.cameraDeadPos.localRotation = Quaternion.Euler(45, 0, 0);
+        p.cashPos = Obj("CashPos", root, 0, 0.5f, 1.5f).transform;
+        p.playerModel = Obj("Model", root);
+        p.renderer = p.playerModel.AddComponent<SkinnedMeshRenderer>();
+        p.camFollowObj = Obj("CamFollow", root, 0, 0.6f, 0);
+        p.nametagObject = Obj("Nametag", root, 0, 1.3f, 0);
+        p.nametag = p.nametagObject.AddComponent<TMP_Text>();
+        p.canvas = Obj("TeamCanvas", root, active: false).AddComponent<Canvas>();
+
+        GameObject hud = Obj("HUD", root, active: false);
+        p.HUD = hud.AddComponent<Canvas>();
+        p.hpBar = Make<Slider>("HpBar", hud);
+        p.coinCount = Make<TMP_Text>("Coins", hud);
+        p.nadeCounter = Make<TMP_Text>("Nades", hud);
+        p.stimCountTxt = Make<TMP_Text>("Stims", hud);
+        p.immoBar = Make<Slider>("ImmoBar", hud);
+        p.immoBar.gameObject.SetActive(false);
+        p.abilityIndicator = Obj("AbilityIndicator", hud);
+        p.pickUpIndicator = Obj("PickUpIndicator", hud);
+        GameObject reload = Obj("ReloadIndicator", hud);
+        reload.AddComponent<Slider>();
+
+        GameObject holder = Obj("WeaponHolder", camera);
+        weaponSway sway = holder.AddComponent<weaponSway>();
+        Set(sway, "smooth", 8f);
+        Set(sway, "swayMultiplier", 2f);
+        Transform hip = Obj("HipPos", holder, 0.3f, -0.3f, 0.6f).transform, ads = Obj("AdsPos", holder, 0, -0.2f, 0.5f).transform;
+        p.pistol = Gun("pistol", holder, hip, ads, cam, reload, 20, 12, false, 0.25f, 1.5f, true);
+
+        Engine.Prefab(root);
+        return root;
+    }
+
+    static GameObject Gun(string name, GameObject holder, Transform hip, Transform ads, Camera cam, GameObject reload, int damage, int ammo, bool fullAuto, float fireRate, float reloadSpeed, bool active)
+    {
+        GameObject o = Obj(name, holder, hip.localPosition.x, hip.localPosition.y, hip.localPosition.z, active);
+        o.AddComponent<PhotonView>();
+        gunScript gun = o.AddComponent<gunScript>();
+        gun.damage = damage;
+        gun.ammo = ammo;
+        gun.fullAuto = fullAuto;
+        gun.fireRate = fireRate;
+        gun.reloadSpeed = reloadSpeed;
+        gun.spread = 0.02f;
+        gun.grips = new[] { Obj("RightGrip", o, 0, -0.1f, 0, false), Obj("LeftGrip", o, 0, -0.1f, 0.2f, false) };
+        gun.grips[0].tag = "rHand";
+        gun.grips[1].tag = "lHand";
+        gun.fpsCam = cam.transform;
+        gun.cam = cam;
+        gun.gunPoint = Obj("GunPoint", o, 0, 0, 0.3f).transform;
+        gun.reloadIndicator = reload;
+        gun.hipPos = hip;
+        gun.adsPos = ads;
+        gun.adsSpeed = 10;
+        gun.adsFov = 40;
+        gun.normalFov = 60;
+        gun.shotSound = gun.reloadSound = o.AddComponent<AudioSource>();
+        gun.anim = o.AddComponent<Animation>();
+        return o;
+    }
+}
