@@ -94,9 +94,15 @@ public static class Scenes
         Make<TMP_Text>("killCount");
         Make<TMP_Text>("ammoCounter");
 
+        GameObject cash = Obj("cash");
+        cash.tag = "cash";
+        Box(cash, 0.3f, 0.1f, 0.3f, true);
+        cash.AddComponent<Rigidbody>();
+        Engine.Prefab(cash);
+
         _GameManager gameManager = Make<_GameManager>("GameManager");
         gameManager.gameObject.AddComponent<PhotonView>();
-        gameManager.playerPrefab = Player();
+        gameManager.playerPrefab = Player(cash);
         gameManager.spawnpoints = new[] { spawn };
         gameManager.crosshair = Obj("Crosshair");
         gameManager.endScreen = Obj("EndScreen", active: false);
@@ -106,9 +112,31 @@ public static class Scenes
         gameManager.lightMat = new Material("lamp");
         gameManager.lightSources = new GameObject[0];
         gameManager.lightTimer = 10;
+
+        GameObject gold = Obj("gold", null, 0, 0.25f, 2.5f);
+        gold.tag = "gold";
+        Box(gold, 0.5f, 0.5f, 0.5f);
+        gold.AddComponent<PhotonView>();
+        goldScript goldScript = gold.AddComponent<goldScript>();
+        goldScript.rb = gold.AddComponent<Rigidbody>();
+        goldScript.gameManager = gameManager;
+        goldScript.neededDistance = 3;
+        goldScript.dropForce = 3;
+        goldScript.blueHome = Obj("BlueHome", null, -8, 0, 0).transform;
+        goldScript.redHome = Obj("RedHome", null, 40, 0, 0).transform;
+
+        GameObject button = Obj("DoorButton", null, 1.5f, 1.6f, 0);
+        button.tag = "button";
+        Box(button, 0.2f, 0.2f, 0.2f);
+        button.AddComponent<PhotonView>();
+        doorButtonScript doorButton = button.AddComponent<doorButtonScript>();
+        doorButton.mr = button.AddComponent<MeshRenderer>();
+        doorButton.enabledMat = new Material("button on");
+        doorButton.door = new[] { Obj("Door", null, 3, 2, 3) };
+        Box(doorButton.door[0], 2, 4, 0.2f);
     }
 
-    static GameObject Player()
+    static GameObject Player(GameObject cash)
     {
         GameObject root = Obj("Player");
         root.tag = "Player";
@@ -132,6 +160,7 @@ public static class Scenes
         p.stimTime = 1;
         p.stimAmount = 1;
         p.dropForce = 4;
+        p.cash = cash;
         p.blueMat = new Material("blue");
         p.redMat = new Material("red");
         p.goldMat = new Material("gold");

@@ -18,6 +18,23 @@ public class goldScript : MonoBehaviourPun
     public float dropForce;
 
     /// <summary>
+    /// Each team scores once, the first time the gold lies within neededDistance of its home.
+    /// </summary>
+    public void Update()
+    {
+        if (!Bcollected && Vector3.Distance(transform.position, blueHome.position) <= neededDistance)
+        {
+            Bcollected = true;
+            gameManager.blueScore++;
+        }
+        if (!Rcollected && Vector3.Distance(transform.position, redHome.position) <= neededDistance)
+        {
+            Rcollected = true;
+            gameManager.redScore++;
+        }
+    }
+
+    /// <summary>
     /// Forward and upward impulses have equal strength, so the gold leaves at 45 degrees before
     /// gravity acts on it.
     /// </summary>
