@@ -4,12 +4,14 @@ using System.Reflection;
 using Photon.Pun;
 using TMPro;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static class Scenes
 {
     const int Ground = 8;
+    static GameObject cash, flash, trail, marker, grenade;
 
     public static void Register()
     {
@@ -45,6 +47,22 @@ public static class Scenes
         box.size = new Vector3(x, y, z);
         box.isTrigger = trigger;
         return box;
+    }
+
+    // A prefab that removes itself after maxTime seconds.
+    static GameObject Temporary(string name, float maxTime)
+    {
+        GameObject o = Obj(name);
+        o.AddComponent<countDownDelete>().maxTime = maxTime;
+        return o;
+    }
+
+    static GameObject Loot(string name)
+    {
+        GameObject o = Obj(name);
+        Box(o, 0.3f, 0.1f, 0.3f, true);
+        o.AddComponent<Rigidbody>();
+        return o;
     }
 
     static Menu MakeMenu(string name, bool open)
@@ -94,15 +112,29 @@ public static class Scenes
         Make<TMP_Text>("killCount");
         Make<TMP_Text>("ammoCounter");
 
-        GameObject cash = Obj("cash");
+        flash = Temporary("muzzleFlash", 0.1f);
+        trail = Temporary("bulletTrail", 0.2f);
+        marker = Temporary("damageMarker", 1);
+        Make<TMP_Text>("dmg", marker);
+        GameObject explosion = Temporary("explosion", 1), nadeLoot = Loot("nade"), stimLoot = Loot("stim");
+        cash = Loot("cash");
         cash.tag = "cash";
-        Box(cash, 0.3f, 0.1f, 0.3f, true);
-        cash.AddComponent<Rigidbody>();
-        Engine.Prefab(cash);
+        grenade = Obj("grenade");
+        nadeScript nade = grenade.AddComponent<nadeScript>();
+        nade.rb = grenade.AddComponent<Rigidbody>();
+        nade.dropForce = 4;
+        nade.timer = 3;
+        nade.radius = 5;
+        nade.explo = explosion;
+        nade.lHand = Obj("LeftHand", grenade);
+        nade.rHand = Obj("RightHand", grenade);
+        nade.audioSource = Obj("Audio", grenade);
+        nade.exploSource = nade.audioSource.AddComponent<AudioSource>();
+        foreach (GameObject prefab in new[] { flash, trail, marker, explosion, nadeLoot, stimLoot, cash, grenade }) Engine.Prefab(prefab);
 
         _GameManager gameManager = Make<_GameManager>("GameManager");
         gameManager.gameObject.AddComponent<PhotonView>();
-        gameManager.playerPrefab = Player(cash);
+        gameManager.playerPrefab = Player();
         gameManager.spawnpoints = new[] { spawn };
         gameManager.crosshair = Obj("Crosshair");
         gameManager.endScreen = Obj("EndScreen", active: false);
@@ -134,9 +166,39 @@ public static class Scenes
         doorButton.enabledMat = new Material("button on");
         doorButton.door = new[] { Obj("Door", null, 3, 2, 3) };
         Box(doorButton.door[0], 2, 4, 0.2f);
+
+        GameObject guard = Obj("Guard", null, 0, 1, 40);
+        Box(guard, 1, 2, 1);
+        guard.AddComponent<PhotonView>();
+        GuardScript guardScript = guard.AddComponent<GuardScript>();
+        guardScript.agent = guard.AddComponent<NavMeshAgent>();
+        guardScript.HP = 100;
+        guardScript.tier = 1;
+        guardScript.maxDistance = 50;
+        guardScript.StoppingDistance = 5;
+        guardScript.lootChance = 3;
+        guardScript.patrolPoints = new[] { Obj("PatrolPoint", null, -10, 1, 40).transform, Obj("PatrolPoint", null, 10, 1, 40).transform };
+        guardScript.eye = Obj("Eye", guard, 0, 0.6f, 0).transform;
+        guardScript.cash = cash;
+        guardScript.loot = new[] { nadeLoot, stimLoot };
+        GameObject guardGun = Obj("GuardGun", guard, 0.4f, 0.2f, 0.5f);
+        guardGun.AddComponent<PhotonView>();
+        GuardWeaponScript weapon = guardGun.AddComponent<GuardWeaponScript>();
+        weapon.guardScript = guardScript;
+        weapon.fpsCam = guardScript.eye;
+        weapon.damage = 10;
+        weapon.ammo = 10;
+        weapon.fireRate = 0.5f;
+        weapon.spread = 0.02f;
+        weapon.reloadSpeed = 2;
+        weapon.bulletTrail = trail;
+        weapon.muzzleFlash = flash;
+        weapon.gunPoint = Obj("GunPoint", guardGun, 0, 0, 0.3f).transform;
+        weapon.shotSound = weapon.reloadSound = guardGun.AddComponent<AudioSource>();
+        weapon.anim = guardGun.AddComponent<Animation>();
     }
 
-    static GameObject Player(GameObject cash)
+    static GameObject Player()
     {
         GameObject root = Obj("Player");
         root.tag = "Player";
@@ -161,6 +223,7 @@ public static class Scenes
         p.stimAmount = 1;
         p.dropForce = 4;
         p.cash = cash;
+        p.nade = grenade;
         p.blueMat = new Material("blue");
         p.redMat = new Material("red");
         p.goldMat = new Material("gold");
@@ -231,6 +294,9 @@ public static class Scenes
         gun.fpsCam = cam.transform;
         gun.cam = cam;
         gun.gunPoint = Obj("GunPoint", o, 0, 0, 0.3f).transform;
+        gun.muzzleFlash = flash;
+        gun.bulletTrail = trail;
+        gun.damageMarkerCanvas = marker;
         gun.reloadIndicator = reload;
         gun.hipPos = hip;
         gun.adsPos = ads;
