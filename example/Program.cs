@@ -117,6 +117,7 @@ public static class Host
         _GameManager gameManager = GameObject.Find("GameManager").GetComponent<_GameManager>();
         return scene + " | pos " + p.transform.position + " HP " + p.HP + " coins " + p.coins + " weapon " + p.currentWeapon?.name
             + " ammo " + GameObject.Find("ammoCounter").GetComponent<TMP_Text>().text + " nades " + p.nadeCounter.text + " stims " + p.stimCountTxt.text
-            + " kills " + p.kills + (p.dead ? " dead" : " alive") + (p.pickedUp ? " carrying gold" : "") + " | " + gameManager.matchTimertxt.text + (gameManager.endScreen.activeSelf ? " | match over" : "");
+            + " kills " + p.kills + (p.dead ? " dead" : " alive") + (p.pickedUp ? " carrying gold" : "") + (p.immortal ? " immortal" : "") + (p.flashEnabled ? " flashlight" : "")
+            + (p.inShop ? " | shop " + GameObject.Find("codeDisplay").GetComponent<TMP_Text>().text : "") + (gameManager.lightOff ? " | lights out" : "") + " | " + gameManager.matchTimertxt.text + (gameManager.endScreen.activeSelf ? " | match over" : "");
     }
 }

@@ -142,7 +142,7 @@ public static class Scenes
         gameManager.matchTimertxt = Make<TMP_Text>("MatchTimer");
         gameManager.matchTimerMin = 5;
         gameManager.lightMat = new Material("lamp");
-        gameManager.lightSources = new GameObject[0];
+        gameManager.lightSources = new[] { Obj("Light", null, -5, 4, 0), Obj("Light", null, 5, 4, 0), Obj("Light", null, 0, 4, -10) };
         gameManager.lightTimer = 10;
 
         GameObject gold = Obj("gold", null, 0, 0.25f, 2.5f);
@@ -196,6 +196,34 @@ public static class Scenes
         weapon.gunPoint = Obj("GunPoint", guardGun, 0, 0, 0.3f).transform;
         weapon.shotSound = weapon.reloadSound = guardGun.AddComponent<AudioSource>();
         weapon.anim = guardGun.AddComponent<Animation>();
+
+        GameObject shop = Obj("Shop", null, 0, 1.5f, -10);
+        shop.tag = "shop";
+        Box(shop, 8, 3, 8, true);
+        TMP_Text codeDisplay = Make<TMP_Text>("codeDisplay", Obj("Canvas", shop, 0, 1, -3.5f));
+        codeDisplay.text = "READY";
+        string[] pads = { "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "del", "buy" };
+        for (int i = 0; i < pads.Length; i++)
+        {
+            GameObject pad = Obj(pads[i], shop, -2.75f + 0.5f * i, 0.1f, -3.5f);
+            pad.tag = i < 10 ? "pad" : "Untagged";
+            Box(pad, 0.3f, 0.3f, 0.1f);
+        }
+        buyButtonScript buy = shop.transform.Find("buy").gameObject.AddComponent<buyButtonScript>();
+        string[,] items = { { "smg", "115" }, { "AR", "187" }, { "sniper", "183" }, { "ak", "586" }, { "revolver", "193" }, { "nade", "305" }, { "stim", "111" } };
+        buy.script = new vendingItemScript[items.GetLength(0)];
+        for (int i = 0; i < buy.script.Length; i++)
+        {
+            GameObject item = Obj(items[i, 0], null, -3 + i, 2.5f, -13.5f);
+            item.AddComponent<PhotonView>();
+            vendingItemScript vending = buy.script[i] = item.AddComponent<vendingItemScript>();
+            vending.code = codeDisplay;
+            vending.myCode = items[i, 1];
+            vending.rb = item.AddComponent<Rigidbody>();
+            vending.rb.useGravity = false;
+            vending.enableOnBuy = Box(item, 0.6f, 0.3f, 0.6f, true);
+            vending.enableOnBuy.enabled = false;
+        }
     }
 
     static GameObject Player()
@@ -272,6 +300,11 @@ public static class Scenes
         Set(sway, "swayMultiplier", 2f);
         Transform hip = Obj("HipPos", holder, 0.3f, -0.3f, 0.6f).transform, ads = Obj("AdsPos", holder, 0, -0.2f, 0.5f).transform;
         p.pistol = Gun("pistol", holder, hip, ads, cam, reload, 20, 12, false, 0.25f, 1.5f, true);
+        p.smg = Gun("smg", holder, hip, ads, cam, reload, 12, 30, true, 0.1f, 2, false);
+        p.ar = Gun("AR", holder, hip, ads, cam, reload, 18, 30, true, 0.12f, 2, false);
+        p.sniper = Gun("sniper", holder, hip, ads, cam, reload, 90, 5, false, 1.5f, 3, false);
+        p.ak = Gun("ak", holder, hip, ads, cam, reload, 25, 30, true, 0.1f, 2.5f, false);
+        p.revolver = Gun("revolver", holder, hip, ads, cam, reload, 45, 6, false, 0.5f, 2, false);
 
         Engine.Prefab(root);
         return root;

@@ -607,8 +607,13 @@ public class PlayerMovement : MonoBehaviourPun
                         Debug.LogWarning(hit.transform.name);
                         if (hit.transform.name == "buy")
                         {
+                            // The vending item drops only when the purchase was paid for.
+                            int coinsBefore = coins;
                             buySomething(code);
-                            hit.transform.GetComponent<buyButtonScript>().Buy();
+                            if (coins < coinsBefore)
+                            {
+                                hit.transform.GetComponent<buyButtonScript>().Buy();
+                            }
                         }
                         if (hit.transform.tag == "pad" && codeLength < 3)
                         {

@@ -155,6 +155,8 @@ public class _GameManager : MonoBehaviourPun
         }
 
         _lightTimer = 0;
+        lightOff = false;
+        lightsOn = true;
     }
     #endregion
 }
