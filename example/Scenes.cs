@@ -1,6 +1,7 @@
 // Stands in for the scene and prefab assets: builds the scenes MainMenu and Game, with the objects
 // the scripts look up and the references the editor would have set, and registers the prefabs.
 using System.Reflection;
+using Photon.Chat.UtilityScripts;
 using Photon.Pun;
 using TMPro;
 using UnityEngine;
@@ -101,6 +102,20 @@ public static class Scenes
         nameSetting.nameInput = Make<TMP_InputField>("NameInput", settings.gameObject);
         Button(Obj("ApplyButton", settings.gameObject), sens.ApplySettings, nameSetting.ApplySettings);
         Button(Obj("BackButton", settings.gameObject), () => menuManager.OpenMenu(title));
+
+        GameObject chat = Obj("ChatPanel");
+        chat.AddComponent<EventSystemSpawner>();
+        chat.AddComponent<ChatGui>().CurrentChannelText = Make<Text>("CurrentChannel", chat);
+        chat.AddComponent<ChatAppIdCheckerUI>().Description = Make<Text>("AppIdWarning", chat);
+        Obj("DeleteOnStart", chat).AddComponent<OnStartDelete>();
+        foreach (string channel in new[] { "general", "help" })
+        {
+            GameObject o = Obj(channel, chat);
+            o.AddComponent<ChannelSelector>().Channel = channel;
+            Text label = Make<Text>("Label", o);
+            label.text = channel;
+            label.gameObject.AddComponent<TextButtonTransition>().Selectable = o.AddComponent<Selectable>();
+        }
     }
 
     static void Game()
@@ -128,6 +143,8 @@ public static class Scenes
         nade.explo = explosion;
         nade.lHand = Obj("LeftHand", grenade);
         nade.rHand = Obj("RightHand", grenade);
+        nade.lHand.tag = "lHand";
+        nade.rHand.tag = "rHand";
         nade.audioSource = Obj("Audio", grenade);
         nade.exploSource = nade.audioSource.AddComponent<AudioSource>();
         foreach (GameObject prefab in new[] { flash, trail, marker, explosion, nadeLoot, stimLoot, cash, grenade }) Engine.Prefab(prefab);
@@ -280,6 +297,13 @@ public static class Scenes
         p.nametagObject = Obj("Nametag", root, 0, 1.3f, 0);
         p.nametag = p.nametagObject.AddComponent<TMP_Text>();
         p.canvas = Obj("TeamCanvas", root, active: false).AddComponent<Canvas>();
+        Make<targetTargScript>("AimTarget", root).targ = Obj("AimPoint", camera, 0, 0, 10).transform;
+        foreach (string side in new[] { "r", "l" })
+        {
+            GameObject arm = Obj(side + "Arm", root);
+            arm.AddComponent<PhotonView>();
+            arm.AddComponent<armTargetTarg>().side = side;
+        }
 
         GameObject hud = Obj("HUD", root, active: false);
         p.HUD = hud.AddComponent<Canvas>();
