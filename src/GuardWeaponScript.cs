@@ -61,13 +61,12 @@ public class GuardWeaponScript : MonoBehaviourPun
     }
 
     public void Update() {
-        // Attacker is a separate field from the lowercase attacker set by TakeDamage.
-        if(guardScript.Attacker == null) {
+        if(guardScript.attacker == null) {
             transform.parent = guardScript.gameObject.transform;
             transform.rotation = new Quaternion(0, 0, 0, 0);
         }else {
             transform.parent = fpsCam.transform.gameObject.transform;
-            // Targ must be set while Attacker is set.
+            // Targ must be set while attacker is set.
             transform.LookAt(guardScript.Targ.transform.position);
         }
 

@@ -85,7 +85,11 @@ public class CombatTests
         PlayerMovement p = MainMenuTests.InGame();
         GuardWeaponScript weapon = GameObject.Find("GuardGun").GetComponent<GuardWeaponScript>();
         Guard.transform.position = new Vector3(0, 1, 10);
-        Host.Run("wait 100");
+        Host.Run("wait 20");
+        Host.Run("look Guard");
+        Host.Run("key Mouse1+Mouse0");
+        Assert.Same(Guard.eye, weapon.transform.parent);
+        Host.Run("wait 76");
         Assert.True(Guard.TargInSight);
         Assert.Equal(100, p.HP);
         Host.Run("wait 100");
