@@ -115,7 +115,7 @@ public static class Host
             return scene + " | menu: " + string.Join(", ", shown.Select(o => o.GetComponent<Menu>()).Where(m => m != null && m.open).Select(m => m.menuName))
                 + string.Concat(shown.Select(o => o.GetComponent<RoomListItem>()).Where(r => r != null).Select(r => " | room " + r.info.Name));
         _GameManager gameManager = GameObject.Find("GameManager").GetComponent<_GameManager>();
-        return scene + " | pos " + p.transform.position + " HP " + p.HP + " coins " + p.coins + " weapon " + p.currentWeapon?.name
+        return scene + " | " + (p.nametag.text.Length > 0 ? "name " + p.nametag.text + " " : "") + "pos " + p.transform.position + " HP " + p.HP + " coins " + p.coins + " weapon " + p.currentWeapon?.name
             + " ammo " + GameObject.Find("ammoCounter").GetComponent<TMP_Text>().text + " nades " + p.nadeCounter.text + " stims " + p.stimCountTxt.text
             + " kills " + p.kills + (p.dead ? " dead" : " alive") + (p.pickedUp ? " carrying gold" : "") + (p.immortal ? " immortal" : "") + (p.flashEnabled ? " flashlight" : "")
             + (p.inShop ? " | shop " + GameObject.Find("codeDisplay").GetComponent<TMP_Text>().text : "") + (gameManager.lightOff ? " | lights out" : "") + " | " + gameManager.matchTimertxt.text + (gameManager.endScreen.activeSelf ? " | match over" : "");
