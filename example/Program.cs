@@ -1,6 +1,7 @@
 // The start: loads the main menu and plays the game from commands typed one per line (see
 // README.md), printing a status line after each and the game's Debug lines as they come.
 using System;
+using System.Globalization;
 using System.Linq;
 using Photon.Pun;
 using Photon.Realtime;
@@ -62,8 +63,8 @@ public static class Host
             case "type" when target?.GetComponent<TMP_InputField>() != null:
                 target.GetComponent<TMP_InputField>().text = words.Length > 2 ? words[2] : "";
                 break;
-            case "type" when target?.GetComponent<Slider>() != null:
-                target.GetComponent<Slider>().value = float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture);
+            case "type" when target?.GetComponent<Slider>() != null && float.TryParse(words.Length > 2 ? words[2] : "", NumberStyles.Float, CultureInfo.InvariantCulture, out float value):
+                target.GetComponent<Slider>().value = value;
                 break;
             case "click" when target?.GetComponent<Button>() != null:
                 target.GetComponent<Button>().onClick.Invoke();
@@ -74,9 +75,9 @@ public static class Host
             case "host":
                 StandInServer.OpenRoom(arg);
                 break;
-            case "key" when Enum.TryParse(arg.Split('+')[0], true, out KeyCode _):
+            case "key" when arg.Split('+').All(k => Enum.TryParse(k, true, out KeyCode _)) && int.TryParse(words.Length > 2 ? words[2] : "1", out int held):
                 foreach (string key in arg.Split('+')) Input.held.Add(Enum.Parse<KeyCode>(key, true));
-                Frames(words.Length > 2 ? int.Parse(words[2]) : 1);
+                Frames(held);
                 Input.held.Clear();
                 break;
             case "look" when target != null && Player() != null:
