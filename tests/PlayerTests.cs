@@ -37,8 +37,12 @@ public class PlayerTests
         PlayerMovement p = MainMenuTests.InGame();
         Host.Run("key W 10");
         Assert.Equal(2.4f, p.transform.position.z, 3);
-        Host.Run("key D+LeftControl 10");
+        Input.held.UnionWith(new[] { KeyCode.D, KeyCode.LeftControl });
+        Host.Frames(10);
         Assert.Equal(1.2f, p.transform.position.x, 3);
+        Assert.Equal(1, p.controller.height);
+        Input.held.Clear();
+        Host.Frames(1);
         Assert.Equal(2, p.controller.height);
         Host.Run("wait 50");
         Input.held.UnionWith(new[] { KeyCode.S, KeyCode.C });
