@@ -149,7 +149,7 @@ namespace Photon.Pun
         }
 
         static List<MonoBehaviourPunCallbacks> Targets() =>
-            Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviourPunCallbacks>().Where(b => b.enabled).ToList();
+            Engine.Live().SelectMany(o => o.components).OfType<MonoBehaviourPunCallbacks>().Where(b => b.enabled).ToList();
 
         internal static void RoomListChanged()
         {
