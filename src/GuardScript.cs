@@ -125,7 +125,7 @@ public class GuardScript : MonoBehaviourPun
                 //enemy found its target
                 Targ = hit.transform.gameObject;
                 // Each client runs RPC_FollowPlayer with its own Targ.
-                photonView.RPC("RPC_FollowPlayer", RpcTarget.All);
+                RPC_FollowPlayer();
                 TargInSight = true;
             }
             else
@@ -155,7 +155,7 @@ public class GuardScript : MonoBehaviourPun
         if (HP <= 0)
         {
             // Every client runs Die locally, with its own random rolls for loot and cash.
-            photonView.RPC("Die", RpcTarget.All);
+            Die();
         }
     }
 
@@ -196,30 +196,29 @@ public class GuardScript : MonoBehaviourPun
     }
 
     /// <summary>
-    /// attacker is stored only on the calling client. Other clients keep whatever attacker they
-    /// held before.
+    /// The attacker's view is sent along, so every client stores the same attacker.
     /// </summary>
     public void TakeDamage(int damage, GameObject _attacker) {
         if (_attacker != null)
         {
             attacker = _attacker;
         }
-        photonView.RPC("RPC_TakeDamage", RpcTarget.All, damage);
+        photonView.RPC("RPC_TakeDamage", RpcTarget.All, damage, attacker.GetComponent<PhotonView>().ViewID);
     }
 
     [PunRPC]
-    public void RPC_TakeDamage(int damage) {
+    public void RPC_TakeDamage(int damage, int attackerID) {
         //enemy takes damage from a player
 
         HP -= damage;
+        attacker = PhotonView.Find(attackerID).gameObject;
 
         if (attacker != null)
         {
             Targ = attacker.transform.gameObject;
         }
 
-        // Every client that receives this broadcasts RPC_FollowPlayer to all clients again.
-        photonView.RPC("RPC_FollowPlayer", RpcTarget.All);
+        RPC_FollowPlayer();
         patrolling = false;
         TargInSight = true;
     }

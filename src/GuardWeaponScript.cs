@@ -63,7 +63,7 @@ public class GuardWeaponScript : MonoBehaviourPun
     public void Update() {
         if(guardScript.attacker == null) {
             transform.parent = guardScript.gameObject.transform;
-            transform.rotation = new Quaternion(0, 0, 0, 0);
+            transform.rotation = Quaternion.identity;
         }else {
             transform.parent = fpsCam.transform.gameObject.transform;
             // Targ must be set while attacker is set.
@@ -134,9 +134,8 @@ public class GuardWeaponScript : MonoBehaviourPun
 
         Debug.Log("shot");
 
-        // This runs inside an RPC, so each receiving client creates its own networked instance.
-        // The prefab name must be resolvable by PUN.
-        GameObject muzzleFlashObj = PhotonNetwork.Instantiate((muzzleFlash).name, gunPoint.position, gunPoint.rotation);
+        // This runs inside an RPC, so each receiving client creates its own local instance.
+        GameObject muzzleFlashObj = Instantiate(muzzleFlash, gunPoint.position, gunPoint.rotation);
         muzzleFlashObj.transform.parent = this.gameObject.transform;
 
         RaycastHit hit;
@@ -145,7 +144,7 @@ public class GuardWeaponScript : MonoBehaviourPun
         if(Physics.Raycast(fpsCam.position, direction, out hit)) {
             Debug.Log(hit.transform.name);
 
-            GameObject bulletObj = PhotonNetwork.Instantiate((bulletTrail).name, gunPoint.position, gunPoint.rotation);
+            GameObject bulletObj = Instantiate(bulletTrail, gunPoint.position, gunPoint.rotation);
             bulletObj.transform.LookAt(hit.point);
 
             PlayerMovement playerMovement = hit.transform.GetComponent<PlayerMovement>();
@@ -154,7 +153,7 @@ public class GuardWeaponScript : MonoBehaviourPun
             // Only the client owning this view applies damage, so a hit counts once.
             if (playerMovement != null && !playerMovement.immortal && photonView.IsMine && !playerMovement.spawnProtActive)
             {
-                photonView.RPC("setAttacker", RpcTarget.All);
+                setAttacker();
                 playerMovement.TakeDamage(damage);
             }
         }

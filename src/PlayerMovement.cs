@@ -306,7 +306,7 @@ public class PlayerMovement : MonoBehaviourPun
     public void GMlights()
     {
         nametagObject.SetActive(false);
-        gameManager.turnOffLights();
+        gameManager.RPC_turnOffLights();
     }
 
     [PunRPC]
@@ -346,7 +346,7 @@ public class PlayerMovement : MonoBehaviourPun
     [PunRPC]
     public void dropCash()
     {
-        GameObject cashP = PhotonNetwork.Instantiate(cash.name, cashPos.position, cashPos.rotation);
+        GameObject cashP = Instantiate(cash, cashPos.position, cashPos.rotation);
         cashP.GetComponent<Rigidbody>().AddForce(transform.up * dropForce / 2, ForceMode.Impulse);
         cashP.GetComponent<Rigidbody>().AddForce(transform.forward * dropForce * 2, ForceMode.Impulse);
     }
@@ -375,7 +375,7 @@ public class PlayerMovement : MonoBehaviourPun
         if (photonView.IsMine)
         {
             //drop cash shortcut
-            if (Input.GetKey(KeyCode.H) && coins > 0)
+            if (Input.GetKeyDown(KeyCode.H) && coins >= 20)
             {
                 coins -= 20;
                 photonView.RPC("dropCash", RpcTarget.All);
@@ -397,6 +397,7 @@ public class PlayerMovement : MonoBehaviourPun
             if (gameManager.lightsOn)
             {
                 photonView.RPC("activateNametag", RpcTarget.All);
+                gameManager.lightsOn = false;
             }
             if (gameManager.lightOff)
             {
@@ -557,7 +558,7 @@ public class PlayerMovement : MonoBehaviourPun
             {
 
                 _stimTime = _stimTime + Time.deltaTime;
-                HP = HP + stimAmount;
+                HP = Mathf.Min(HP + stimAmount, 100);
 
             }
             if (_stimTime >= stimTime)

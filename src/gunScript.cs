@@ -136,7 +136,7 @@ public class gunScript : MonoBehaviourPun
         }        
 
 
-        if (Input.GetKeyDown(KeyCode.R) && !reloading)
+        if (Input.GetKeyDown(KeyCode.R) && !reloading && photonView.IsMine)
         {
             reloading = true;
             if (photonView.IsMine)
@@ -264,7 +264,7 @@ public class gunScript : MonoBehaviourPun
 
         Debug.Log("shot");
 
-        GameObject flash = PhotonNetwork.Instantiate(muzzleFlash.name, gunPoint.position, gunPoint.rotation);
+        GameObject flash = Instantiate(muzzleFlash, gunPoint.position, gunPoint.rotation);
         flash.transform.parent = transform;
 
 

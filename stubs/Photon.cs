@@ -98,9 +98,18 @@ namespace Photon.Pun
 
     public class PhotonView : MonoBehaviour
     {
+        static int lastViewID;
         internal Player owner;
 
         public Player Owner => owner;
+
+        // Each view is numbered as it wakes, so a number sent in an RPC finds the same object.
+        public int ViewID { get; private set; }
+
+        void Awake() => ViewID = ++lastViewID;
+
+        public static PhotonView Find(int viewID) =>
+            Engine.Live().SelectMany(o => o.components).OfType<PhotonView>().FirstOrDefault(v => v.ViewID == viewID);
 
         // Views this client instantiated, and scene views while this client is master.
         public bool IsMine => owner != null ? owner == PhotonNetwork.LocalPlayer : PhotonNetwork.IsMasterClient;

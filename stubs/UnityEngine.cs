@@ -266,6 +266,7 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0, 1);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static int Min(int a, int b) => Math.Min(a, b);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
     }
 

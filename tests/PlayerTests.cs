@@ -120,16 +120,20 @@ public class PlayerTests
     {
         PlayerMovement p = MainMenuTests.InGame();
         p.coins = 40;
-        Host.Run("key H");
+        Host.Run("key H 5");
         Assert.Equal(20, p.coins);
-        Assert.NotNull(GameObject.Find("cash(Clone)"));
+        Assert.Single(GameObject.FindGameObjectsWithTag("cash"));
         Host.Run("key W 40");
         Assert.Equal(40, p.coins);
+        Assert.Null(GameObject.Find("cash(Clone)"));
+        p.coins = 10;
+        Host.Run("key H");
+        Assert.Equal(10, p.coins);
         Assert.Null(GameObject.Find("cash(Clone)"));
 
         GameManager.blueScore = 2;
         Host.Run("wait 500");
-        Assert.Equal(60, p.coins);
+        Assert.Equal(30, p.coins);
     }
 
     [Fact]

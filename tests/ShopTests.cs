@@ -68,10 +68,10 @@ public class ShopTests
         Assert.False(p.immoBar.gameObject.activeSelf);
 
         p.stimCount = 1;
-        p.HP = 40;
+        p.HP = 60;
         Host.Run("key Q");
         Host.Run("wait 60");
-        Assert.InRange(p.HP, 89, 92);
+        Assert.Equal(100, p.HP);
         Assert.Equal(0, p.stimCount);
 
         Host.Run("key T");
