@@ -9,7 +9,7 @@ public static class AppSettingsExtensions
 {
     public static ChatAppSettings GetChatSettings(this AppSettings appSettings)
     {
-        ChatAppSettings cas = new ChatAppSettings()
+        return new ChatAppSettings()
         {
             AppIdChat = appSettings.AppIdChat,
             AppVersion = appSettings.AppVersion,
@@ -20,6 +20,5 @@ public static class AppSettingsExtensions
             Server = appSettings.IsDefaultNameServer ? null : appSettings.Server,
             Port = (ushort)appSettings.Port,
         };
-        return cas;
     }
 }

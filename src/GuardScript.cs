@@ -167,12 +167,12 @@ public class GuardScript : MonoBehaviourPun
         var lootChanceVal = Random.Range(1, lootChance);
         if(lootChanceVal == 1)
         {
-            GameObject lootObj = Instantiate(loot[0], transform.position, transform.rotation);
+            Instantiate(loot[0], transform.position, transform.rotation);
         }
         // loot needs a second entry whenever lootChance is above 2.
         if(lootChanceVal == 2 && loot[1] != null)
         {
-            GameObject lootObj = Instantiate(loot[1], transform.position, transform.rotation);
+            Instantiate(loot[1], transform.position, transform.rotation);
         }
 
 
@@ -184,7 +184,7 @@ public class GuardScript : MonoBehaviourPun
 
         for(int i = 0; i < random; i++)
         {
-            GameObject cashM = Instantiate(cash, transform.position, transform.rotation);
+            Instantiate(cash, transform.position, transform.rotation);
         }
         Destroy(this.gameObject);        
     }
@@ -215,7 +215,7 @@ public class GuardScript : MonoBehaviourPun
 
         if (attacker != null)
         {
-            Targ = attacker.transform.gameObject;
+            Targ = attacker;
         }
 
         RPC_FollowPlayer();

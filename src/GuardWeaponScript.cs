@@ -62,10 +62,10 @@ public class GuardWeaponScript : MonoBehaviourPun
 
     public void Update() {
         if(guardScript.attacker == null) {
-            transform.parent = guardScript.gameObject.transform;
+            transform.parent = guardScript.transform;
             transform.rotation = Quaternion.identity;
         }else {
-            transform.parent = fpsCam.transform.gameObject.transform;
+            transform.parent = fpsCam;
             // Targ must be set while attacker is set.
             transform.LookAt(guardScript.Targ.transform.position);
         }
@@ -112,7 +112,7 @@ public class GuardWeaponScript : MonoBehaviourPun
 
     [PunRPC]
     public void setAttacker() {
-        _target.setAttacker(transform.transform.root.gameObject);
+        _target.setAttacker(transform.root.gameObject);
     }
 
     [PunRPC]
@@ -129,14 +129,14 @@ public class GuardWeaponScript : MonoBehaviourPun
         float spreadY = Random.Range(-spread, spread);
         float spreadZ = Random.Range(-spread, spread);
 
-        Vector3 direction = fpsCam.transform.forward + new Vector3(spreadX, spreadY, spreadZ);
+        Vector3 direction = fpsCam.forward + new Vector3(spreadX, spreadY, spreadZ);
 
 
         Debug.Log("shot");
 
         // This runs inside an RPC, so each receiving client creates its own local instance.
         GameObject muzzleFlashObj = Instantiate(muzzleFlash, gunPoint.position, gunPoint.rotation);
-        muzzleFlashObj.transform.parent = this.gameObject.transform;
+        muzzleFlashObj.transform.parent = transform;
 
         RaycastHit hit;
 

@@ -168,14 +168,14 @@ public class PlayerMovement : MonoBehaviourPun
     public void changeColorB()
     {
 
-        playerModel.gameObject.GetComponent<SkinnedMeshRenderer>().material = blueMat;
+        playerModel.GetComponent<SkinnedMeshRenderer>().material = blueMat;
         prevMat = renderer.material;
     }
     [PunRPC]
     public void changeColorR()
     {
 
-        playerModel.gameObject.GetComponent<SkinnedMeshRenderer>().material = redMat;
+        playerModel.GetComponent<SkinnedMeshRenderer>().material = redMat;
         prevMat = renderer.material;
     }
 
@@ -213,7 +213,7 @@ public class PlayerMovement : MonoBehaviourPun
         pickedUp = true;
         gold.transform.position = itemLocation.position;
         gold.transform.rotation = itemLocation.rotation;
-        gold.transform.parent = gameObject.transform;
+        gold.transform.parent = transform;
         gold.GetComponent<Rigidbody>().useGravity = false;
         gold.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePosition | RigidbodyConstraints.FreezeRotation;
         gold.SetActive(false);
@@ -262,13 +262,13 @@ public class PlayerMovement : MonoBehaviourPun
     [PunRPC]
     public void enableImmoMatB()
     {
-        playerModel.gameObject.GetComponent<SkinnedMeshRenderer>().material = immoMatB;
+        playerModel.GetComponent<SkinnedMeshRenderer>().material = immoMatB;
         prevMat = renderer.material;
     }
     [PunRPC]
     public void enableImmoMatR()
     {
-        playerModel.gameObject.GetComponent<SkinnedMeshRenderer>().material = immoMatR;
+        playerModel.GetComponent<SkinnedMeshRenderer>().material = immoMatR;
         prevMat = renderer.material;
     }
 
@@ -327,7 +327,7 @@ public class PlayerMovement : MonoBehaviourPun
         currentNade.GetComponent<nadeScript>().rb.useGravity = false;
         currentNade.GetComponent<nadeScript>().thrown = true;
         currentWeapon.SetActive(false);
-        currentNade.transform.parent = nadePos.transform;
+        currentNade.transform.parent = nadePos;
     }
     [PunRPC]
     public void throwNade()
@@ -507,7 +507,7 @@ public class PlayerMovement : MonoBehaviourPun
             }
         }
 
-        pickUpIndicator.gameObject.SetActive(pickedUp);
+        pickUpIndicator.SetActive(pickedUp);
         hpBar.value = HP;
 
         //give coins
@@ -627,7 +627,7 @@ public class PlayerMovement : MonoBehaviourPun
                             codeLength = 0;
                         }
                         Debug.Log(code);
-                        codeDisplayTxt.text = code.ToString();
+                        codeDisplayTxt.text = code;
                     }
                 }
             }
@@ -727,7 +727,7 @@ public class PlayerMovement : MonoBehaviourPun
             deadTime = 0;
             HP = 100;
             controller.enabled = false;
-            gameObject.transform.position = mySpawn.position;
+            transform.position = mySpawn.position;
             controller.enabled = true;
         }
         playerModel.SetActive(true);

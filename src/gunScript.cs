@@ -120,7 +120,7 @@ public class gunScript : MonoBehaviourPun
         {
             // The counter lookup and the fire cooldown advance only after a team is chosen, so no
             // shot can fire before that.
-            if(((gameObject.transform.root).gameObject.GetComponent<PlayerMovement>().teamChosen == true))
+            if(transform.root.GetComponent<PlayerMovement>().teamChosen == true)
             {
                 ammoCounter = GameObject.Find("ammoCounter").GetComponent<TMP_Text>();
 
@@ -167,7 +167,7 @@ public class gunScript : MonoBehaviourPun
 
         // Semi-auto fires once per press. Full-auto below fires on every frame the button is held.
         // Both are limited by fireRate, ammo, reloading, team choice and the open shop.
-        if (Input.GetKeyDown(KeyCode.Mouse0) && photonView.IsMine && _FireRate >= fireRate && _Ammo > 0 && !reloading && ((gameObject.transform.root).gameObject.GetComponent<PlayerMovement>().teamChosen == true) && !fullAuto && !(gameObject.transform.root).gameObject.GetComponent<PlayerMovement>().shopIsActive)
+        if (Input.GetKeyDown(KeyCode.Mouse0) && photonView.IsMine && _FireRate >= fireRate && _Ammo > 0 && !reloading && transform.root.GetComponent<PlayerMovement>().teamChosen == true && !fullAuto && !transform.root.GetComponent<PlayerMovement>().shopIsActive)
         {
             // Ammo and cooldown change only on the owner. RPC_Shoot then plays the shot on every
             // client.
@@ -176,7 +176,7 @@ public class gunScript : MonoBehaviourPun
             photonView.RPC("RPC_Shoot", RpcTarget.All);
         }
 
-        if (Input.GetKey(KeyCode.Mouse0) && photonView.IsMine && _FireRate >= fireRate && _Ammo > 0 && !reloading && ((gameObject.transform.root).gameObject.GetComponent<PlayerMovement>().teamChosen == true) && fullAuto && !(gameObject.transform.root).gameObject.GetComponent<PlayerMovement>().shopIsActive)
+        if (Input.GetKey(KeyCode.Mouse0) && photonView.IsMine && _FireRate >= fireRate && _Ammo > 0 && !reloading && transform.root.GetComponent<PlayerMovement>().teamChosen == true && fullAuto && !transform.root.GetComponent<PlayerMovement>().shopIsActive)
         {
             _Ammo -= 1;
             _FireRate = 0;
@@ -260,7 +260,7 @@ public class gunScript : MonoBehaviourPun
         float y = Random.Range(-spread, spread);
         float z = Random.Range(-spread, spread);
 
-        Vector3 dir = fpsCam.transform.forward + new Vector3(x, y, z);
+        Vector3 dir = fpsCam.forward + new Vector3(x, y, z);
 
         Debug.Log("shot");
 
@@ -287,7 +287,7 @@ public class gunScript : MonoBehaviourPun
             if (target != null)
             {
                 // The shooter's root object is passed along as the source of the damage.
-                target.TakeDamage(damage, (gameObject.transform.root).gameObject);
+                target.TakeDamage(damage, transform.root.gameObject);
                 hitMarker(hit.point);
             }
         }
