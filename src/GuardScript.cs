@@ -53,7 +53,7 @@ public class GuardScript : MonoBehaviourPun
     public void Start()
     {
         //initialize
-        myDestination = patrolPoints[Random.Range(0, patrolPoints.Length)].transform;
+        myDestination = patrolPoints[Random.Range(0, patrolPoints.Length)];
         patrolling = true;
     }
 
@@ -81,7 +81,7 @@ public class GuardScript : MonoBehaviourPun
             if (Vector3.Distance(transform.position, myDestination.position) <= 3)
             {
                 // The new pick can be the same point again.
-                myDestination = patrolPoints[Random.Range(0, patrolPoints.Length)].transform;
+                myDestination = patrolPoints[Random.Range(0, patrolPoints.Length)];
             }
 
             if (!patrolling)
@@ -100,7 +100,7 @@ public class GuardScript : MonoBehaviourPun
 
 
         //eye rotating
-        eye.transform.LookAt(GameObject.FindGameObjectWithTag("Player").transform.position);
+        eye.LookAt(GameObject.FindGameObjectWithTag("Player").transform.position);
         RaycastHit hit;
         float range = 25;
 
@@ -112,7 +112,7 @@ public class GuardScript : MonoBehaviourPun
             // close, it keeps facing the first "Player" found above.
             if (Vector3.Distance(transform.position, GameObject.FindGameObjectsWithTag("Player")[i].transform.position) <= range)
             {
-                eye.transform.LookAt(GameObject.FindGameObjectsWithTag("Player")[i].transform.position);
+                eye.LookAt(GameObject.FindGameObjectsWithTag("Player")[i].transform.position);
             }
         }
 

@@ -194,7 +194,7 @@ public class PlayerMovement : MonoBehaviourPun
             gameManager = GameObject.Find("GameManager").GetComponent<_GameManager>();
             _immoTime = immoTime;
             ogSpeed = speed;
-            mySpawn = GameObject.Find("Bspawn").GetComponent<Transform>();
+            mySpawn = GameObject.Find("Bspawn").transform;
             myTeam = "blue";
             canvas.gameObject.SetActive(false);
             HUD.gameObject.SetActive(true);

@@ -24,7 +24,7 @@ public class vendingItemScript : MonoBehaviourPun
         rb.useGravity = true;
 
         // The item is pushed along the root object's forward axis.
-        rb.AddForce(transform.root.transform.forward * 2, ForceMode.Impulse);
+        rb.AddForce(transform.root.forward * 2, ForceMode.Impulse);
     }
 
     public void Buy()
