@@ -139,10 +139,7 @@ public class gunScript : MonoBehaviourPun
         if (Input.GetKeyDown(KeyCode.R) && !reloading && photonView.IsMine)
         {
             reloading = true;
-            if (photonView.IsMine)
-            {
-                photonView.RPC("startAnim", RpcTarget.All);
-            }
+            photonView.RPC("startAnim", RpcTarget.All);
         }
 
         if (reloading)
